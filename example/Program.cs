@@ -75,7 +75,7 @@ public static class Program
         Rigidbody2D birdBody = bird.GetComponent<Rigidbody2D>();
         Say($"bird died: {birdBody.bodyType}, gravity {birdBody.gravityScale}, knocked back at {birdBody.linearVelocity}, " +
             $"trigger collider {bird.GetComponent<Collider2D>().isTrigger}, script enabled {scene.bird.enabled}");
-        bird.gameObject.SendMessage("OnTriggerEnter2D", Scenes.BuildCollider("Floor", "ground", new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 0f)));
+        bird.gameObject.SendMessage("OnTriggerEnter2D", Scenes.BuildCollider("Floor", "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 0f)));
         Say($"bird lands: grounded {bird.GetComponent<Animator>().GetBool("grounded")}, velocity {birdBody.linearVelocity}, gravity {birdBody.gravityScale}");
 
         scene.EnterBossRoom();

@@ -220,8 +220,8 @@ public class BirdBehaviour : MonoBehaviour
         canAttack = true; // Unlock attack state after the full cycle reset
     }
     /// <summary>
-    /// Only the Ground tag ends the dive here. The trigger check below uses lowercase "ground" for
-    /// landing after death, so the two tags must match what the scene uses.
+    /// The Player and Ground tags end the dive here; after death the Ground trigger check below
+    /// lands the bird instead.
     /// </summary>
     void OnCollisionEnter2D(Collision2D collision)
     {
@@ -243,7 +243,7 @@ public class BirdBehaviour : MonoBehaviour
             TakeDamage();
         }
 
-        if (isDead && collision.CompareTag("ground"))
+        if (isDead && collision.CompareTag("Ground"))
         {
             ApplyGroundedState();
         }
@@ -266,9 +266,10 @@ public class BirdBehaviour : MonoBehaviour
 
         if (spriteRenderer != null)
         {
-            // Restarts the flash so repeated hits within flashDuration still end on white.
-            StopCoroutine(FlashRed());
-            StartCoroutine(FlashRed());
+            // Restarts the flash by name, so StopCoroutine finds the running one and repeated hits
+            // within flashDuration still end on white.
+            StopCoroutine("FlashRed");
+            StartCoroutine("FlashRed");
         }
 
         if (hp <= 0)
@@ -290,6 +291,7 @@ public class BirdBehaviour : MonoBehaviour
         animator.SetBool("dead", true);
         // Stops any dive or flash that would otherwise keep moving or tinting the body.
         StopAllCoroutines();
+        if (spriteRenderer != null) spriteRenderer.color = Color.white;
 
         rb.bodyType = RigidbodyType2D.Dynamic;
         rb.gravityScale = 2f;

@@ -51,8 +51,8 @@ public class BossBehaviour : MonoBehaviour
         animator = GetComponent<Animator>();
         initialHomePos = transform.position;
         rb = GetComponent<Rigidbody2D>();
-        // Plays the damage clip on wake, but audioSource is assigned only further down, so the
-        // null check makes this call do nothing.
+        audioSource = GetComponent<AudioSource>();
+        // Plays the damage clip on wake.
         PlayRandomizedSound(damageClip);
         mainSpriteRenderer = GetComponentInChildren<SpriteRenderer>();
 
@@ -71,8 +71,6 @@ public class BossBehaviour : MonoBehaviour
         {
             fireballChild.SetActive(false);
         }
-
-        audioSource = GetComponent<AudioSource>();
     }
 
     void Start()

@@ -82,19 +82,23 @@ public class BirdTests : SceneTest
         Rigidbody2D body = Bird.GetComponent<Rigidbody2D>();
         Hit("Rock");
         Assert.Equal(Color.red, sprite.color);
-        Run(0.2f);
+        Run(0.1f);
+        Hit("Rock");
+        Run(0.1f);
+        Assert.Equal(Color.red, sprite.color);
+        Run(0.1f);
         Assert.Equal(Color.white, sprite.color);
         Assert.True(scene.bird.enabled);
 
         Hit("Rock");
-        Hit("Rock");
         Assert.False(scene.bird.enabled);
+        Assert.Equal(Color.white, sprite.color);
         Assert.Equal(RigidbodyType2D.Dynamic, body.bodyType);
         Assert.Equal(2f, body.gravityScale);
         Assert.True(Bird.GetComponent<Collider2D>().isTrigger);
         Assert.Equal(new Vector2(Bird.position.x < 0f ? 5f : -5f, 5f), body.linearVelocity);
 
-        Hit("ground");
+        Hit("Ground");
         Assert.True(Bird.GetComponent<Animator>().GetBool("grounded"));
         Assert.Equal(Vector2.zero, body.linearVelocity);
         Assert.Equal(0f, body.gravityScale);

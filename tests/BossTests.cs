@@ -21,6 +21,7 @@ public class BossTests : SceneTest
     public void WeavesAcrossItsRoomThenAttacks()
     {
         scene.EnterBossRoom();
+        Assert.Equal(scene.boss.damageClip, Boss.GetComponent<AudioSource>().playedClips[0]);
         while (Time.time < 3.9f)
         {
             Engine.RunFrame(Frame);
@@ -56,7 +57,7 @@ public class BossTests : SceneTest
     [Fact]
     public void TailHitboxIsOnOnlyDuringTheStrike()
     {
-        Random.InitState(2);
+        Random.InitState(3);
         scene.EnterBossRoom();
         float firstOn = -1f, lastOn = -1f;
         while (Time.time < 8f)
