@@ -193,10 +193,13 @@ public class BirdBehaviour : MonoBehaviour
         while (Vector3.Distance(transform.position, targetPos) > 0.2f && haventHit)
         {
             Vector3 boundedTarget = Vector3.MoveTowards(transform.position, targetPos, chargeSpeed * Time.deltaTime);
-            // Clamping to the room bounds keeps the dive inside the room; if the target lies
-            // outside it, the loop ends only on a hit or the ground.
-            boundedTarget.x = Mathf.Clamp(boundedTarget.x, roomCollider.bounds.min.x, roomCollider.bounds.max.x);
-            boundedTarget.y = Mathf.Clamp(boundedTarget.y, roomCollider.bounds.min.y, roomCollider.bounds.max.y);
+            // Clamping to the room bounds, where there is a room collider, keeps the dive inside the
+            // room; if the target lies outside it, the loop ends only on a hit or the ground.
+            if (roomCollider != null)
+            {
+                boundedTarget.x = Mathf.Clamp(boundedTarget.x, roomCollider.bounds.min.x, roomCollider.bounds.max.x);
+                boundedTarget.y = Mathf.Clamp(boundedTarget.y, roomCollider.bounds.min.y, roomCollider.bounds.max.y);
+            }
             transform.position = boundedTarget;
             yield return null;
         }
@@ -279,9 +282,9 @@ public class BirdBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// A dead bird becomes dynamic with gravity and is knocked toward the room centre, e.g. (5, 5)
-    /// when the centre lies to the right. Its collider becomes a trigger so it falls through the
-    /// player, and the script disables itself.
+    /// A dead bird becomes dynamic with gravity and is knocked toward the room centre (its home
+    /// without a room collider), e.g. (5, 5) when the centre lies to the right. Its collider
+    /// becomes a trigger so it falls through the player, and the script disables itself.
     /// </summary>
     void Death()
     {
@@ -299,7 +302,8 @@ public class BirdBehaviour : MonoBehaviour
         Collider2D bodyCol = GetComponent<Collider2D>();
         if (bodyCol != null) bodyCol.isTrigger = true;
 
-        float directionX = (roomCollider.bounds.center.x > transform.position.x) ? 1f : -1f;
+        float centreX = roomCollider != null ? roomCollider.bounds.center.x : startPos.x;
+        float directionX = (centreX > transform.position.x) ? 1f : -1f;
         Vector2 deathForce = new Vector2(directionX * 5f, 5f);
 
         rb.AddForce(deathForce, ForceMode2D.Impulse);

@@ -115,4 +115,20 @@ public class BirdTests : SceneTest
         Assert.True(Bird.GetComponent<Animator>().GetBool("grounded"));
         Assert.Equal(0f, Bird.GetComponent<Rigidbody2D>().gravityScale);
     }
+
+    [Fact]
+    public void WithoutARoomColliderItStillDivesAndIsKnockedTowardHome()
+    {
+        scene.bird.gameObject.SetActive(false);
+        GameObject bird = Object.Instantiate(scene.bird.gameObject, new Vector3(0f, 8f, 0f), Quaternion.identity);
+        bird.transform.parent = new GameObject("Structure").transform;
+        bird.transform.parent.parent = new GameObject("Room").transform;
+        bird.SetActive(true);
+        Run(3.1f + 0.6f);
+        Assert.True(bird.transform.position.y < 8f);
+
+        for (int i = 0; i < 3; i++) bird.SendMessage("OnTriggerEnter2D", Scenes.BuildCollider("Rock", "Rock", new Vector3(0f, 0f, 0f), new Vector3(1f, 1f, 0f)));
+        Assert.False(bird.GetComponent<BirdBehaviour>().enabled);
+        Assert.Equal(new Vector2(-5f, 5f), bird.GetComponent<Rigidbody2D>().linearVelocity);
+    }
 }
